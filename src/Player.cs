@@ -311,7 +311,7 @@ public class Player : MonoBehaviour
     public void LevelUp()
     {
         // 엔들레스에서 speedup
-        if( GameLogic.gameMode == GAME_MODE.Endless )
+        if( GameLogic.gameMode == GameMode.ENDLESS )
         {
             // Level starts at 1, so the speed chosen is the one for the level being left. Past the
             // end of ballSpeed the speed and roll rate stop changing while level keeps counting
@@ -423,7 +423,7 @@ public class Player : MonoBehaviour
         // 성공여부
         MonoSingleton<GameLogic>.Instance.CheckSuccess();
 
-        if( GameLogic.gameMode == GAME_MODE.Endless && Track > 0 )
+        if( GameLogic.gameMode == GameMode.ENDLESS && Track > 0 )
         {
             MonoSingleton<UI>.Instance.ingame.minimap.UpdateMiniMap();
         }

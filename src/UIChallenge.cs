@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Coffee.UIExtensions;
 
 using DG.Tweening;
 
