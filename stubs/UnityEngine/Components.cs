@@ -78,6 +78,26 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
+
+        /// <summary>The body on this object or a parent; trigger overlaps are looked for only around bodies.</summary>
+        public Rigidbody attachedRigidbody
+        {
+            get
+            {
+                for (Transform t = transform; t != null; t = t.parent)
+                {
+                    Rigidbody body = t.GetComponent<Rigidbody>();
+                    if (body != null)
+                        return body;
+                }
+                return null;
+            }
+        }
+    }
+
+    public class Rigidbody : Component
+    {
+        public bool isKinematic { get; set; }
     }
 
     /// <summary>A box along the world axes (rotation is not applied), scaled by the object's scale.</summary>

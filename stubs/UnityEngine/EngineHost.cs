@@ -324,7 +324,8 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Trigger overlaps of the active box colliders: enter and exit go to both objects.</summary>
+        /// <summary>Trigger overlaps between a collider with a body and any other active box collider, as
+        /// the engine finds them: enter and exit go to both objects.</summary>
         static void Physics()
         {
             var boxes = new List<BoxCollider>();
@@ -334,23 +335,27 @@ namespace UnityEngine
                     boxes.Add(b);
             }
             var now = new HashSet<(BoxCollider, BoxCollider)>();
-            for (int i = 0; i < boxes.Count; i++)
+            foreach (BoxCollider a in boxes)
             {
-                for (int j = i + 1; j < boxes.Count; j++)
+                Rigidbody body = a.attachedRigidbody;
+                if (body == null)
+                    continue;
+                foreach (BoxCollider b in boxes)
                 {
-                    if ((boxes[i].isTrigger || boxes[j].isTrigger) && boxes[i].Overlaps(boxes[j]))
-                        now.Add((boxes[i], boxes[j]));
+                    if (b != a && (a.isTrigger || b.isTrigger) && b.attachedRigidbody != body && a.Overlaps(b)
+                        && !now.Contains((b, a)))
+                        now.Add((a, b));
                 }
             }
             var alive = new HashSet<BoxCollider>(boxes);
             foreach (var pair in contacts)
             {
-                if (!now.Contains(pair) && alive.Contains(pair.Item1) && alive.Contains(pair.Item2))
+                if (!now.Contains(pair) && !now.Contains((pair.Item2, pair.Item1)) && alive.Contains(pair.Item1) && alive.Contains(pair.Item2))
                     Trigger("OnTriggerExit", pair.Item1, pair.Item2);
             }
             foreach (var pair in now)
             {
-                if (!contacts.Contains(pair))
+                if (!contacts.Contains(pair) && !contacts.Contains((pair.Item2, pair.Item1)))
                     Trigger("OnTriggerEnter", pair.Item1, pair.Item2);
             }
             contacts.Clear();

@@ -1,0 +1,108 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// The player's commands: wait, press, down/move/up, pause/resume, screen and quit (see README.md).
+/// </summary>
+public static class Commands
+{
+    public static void Start()
+    {
+        Scenes.Register();
+        SceneManager.LoadScene("Ready");
+        EngineHost.Step();
+    }
+
+    /// <summary>Runs one command line; false on quit.</summary>
+    public static bool Run(string line)
+    {
+        string[] words = line.Trim().Split(new[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
+            return true;
+        switch (words[0])
+        {
+            case "quit":
+                return false;
+            case "wait":
+                EngineHost.Run(Number(words[1]));
+                break;
+            case "down":
+            case "move":
+                EngineHost.Pointer(true, Number(words[1]));
+                break;
+            case "up":
+                EngineHost.Pointer(false, Input.mousePosition.x / Screen.width);
+                break;
+            case "pause":
+            case "resume":
+                EngineHost.ApplicationPause(words[0] == "pause");
+                break;
+            case "press":
+                Press(words[1], words[2], words.Length > 3 ? words[3] : null);
+                break;
+            case "screen":
+                PrintScreen();
+                break;
+            default:
+                Console.WriteLine("unknown command: " + words[0]);
+                break;
+        }
+        return true;
+    }
+
+    static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+    /// <summary>What a button's click does: the public method of that component of the active object.</summary>
+    static void Press(string objectName, string call, string arg)
+    {
+        GameObject go = GameObject.Find(objectName);
+        int dot = call.LastIndexOf('.');
+        Type type = go == null ? null : typeof(Player).Assembly.GetTypes().FirstOrDefault(t => t.Name == call.Substring(0, dot));
+        Component component = type == null ? null : go.GetComponent(type);
+        if (component == null)
+        {
+            Console.WriteLine("no such active object or component: " + objectName + " " + call);
+            return;
+        }
+        Button button = go.GetComponent<Button>();
+        if (button != null && !button.interactable)
+        {
+            Console.WriteLine("disabled: " + objectName);
+            return;
+        }
+        MethodInfo method = type.GetMethods().First(m => m.Name == call.Substring(dot + 1) && m.GetParameters().Length == (arg == null ? 0 : 1)
+            || m.Name == call.Substring(dot + 1) && m.GetParameters().All(p => p.IsOptional));
+        object[] args = method.GetParameters().Select(p => arg == null ? p.DefaultValue : Convert.ChangeType(arg, p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+        method.Invoke(component, args);
+    }
+
+    /// <summary>The active scene, the open screens and popups, every active text, the camera's colour and the player.</summary>
+    static void PrintScreen()
+    {
+        Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);
+        UI ui = MonoSingleton<UI>.Instance;
+        if (ui != null)
+        {
+            var open = typeof(UI).GetFields().Where(f => f.GetValue(ui) is Component c && c != null && c.gameObject.activeInHierarchy).Select(f => f.Name);
+            Console.WriteLine("open: " + string.Join(", ", open));
+        }
+        foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.text.Length > 0))
+            Console.WriteLine("text: " + Path(text.transform) + " = " + text.text);
+        if (Camera.main != null)
+            Console.WriteLine("camera: #" + Hex(Camera.main.backgroundColor));
+        if (Player.Instance != null)
+            Console.WriteLine("player: colour " + Player.Instance.sphere.tag + ", score " + (int)MonoSingleton<GameInfo>.Instance.Score + ", road " + Player.Instance.Track);
+    }
+
+    static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
+
+    static string Hex(Color c)
+    {
+        return string.Concat(new[] { c.r, c.g, c.b }.Select(v => ((int)Math.Round(v * 255)).ToString("X2")));
+    }
+}

@@ -1,0 +1,165 @@
+using System.Linq;
+using Dreamteck.Splines;
+using UnityEngine;
+using UnityEngine.UI;
+using static Build;
+
+/// <summary>
+/// The UI: every screen and popup that UI names, as children of one canvas, each with blank
+/// placeholders for its fields; only what carries meaning is set by hand (prefabs, arrays, labels,
+/// modes and stage numbers).
+/// </summary>
+public static partial class Scenes
+{
+    static void BuildUI(FxGainStar gainStar)
+    {
+        UI ui = Node("UI", null, typeof(Canvas), typeof(UI)).GetComponent<UI>();
+        Transform root = ui.transform;
+
+        ui.ready = View<UIReady>("ready", root);
+        ui.ready.settingAndroid = new[] { ui.ready.btnSetting.gameObject, ui.ready.vibrate.gameObject, ui.ready.sound.gameObject };
+        ui.ready.settingIOS = ui.ready.settingAndroid;
+        Label(ui.ready.vibrate.transform, "Vibration off");
+        Label(ui.ready.sound.transform, "Sound off");
+        Label(ui.ready.imgPrivacyPolicy.transform, "Privacy");
+        ui.ready.imgPrivacyPolicy.gameObject.SetActive(false);
+        Label(ui.ready.panel.transform, "TAP TO START");
+        Label(ui.ready.raceNotice.transform, "NEW RACE");
+        Label(ui.ready.skinNotice.transform, "NEW SKIN");
+        Label(ui.ready.challengeNotice.transform, "NEW STAGE");
+        Label(ui.ready.btnNoAdsInShop.transform, "No Ads");
+        ui.ready.panel.SetActive(false);
+
+        ui.ingame = View<UIInGame>("ingame", root);
+        ui.ingame.fxGreat = Effect("fxGreat", "");
+        ui.ingame.fxLap = Effect("fxLap", "");
+        ui.ingame.fxAwesome = Effect("fxAwesome", "AWESOME");
+        ui.ingame.fxNewBest = Effect("fxNewBest", "NEW BEST");
+        ui.ingame.fxMiss = Effect("fxMiss", "MISS");
+        ui.ingame.fxMiss.AddComponent<AniDownToUp>();
+        ui.ingame.fxGood = Effect("fxGood", "").AddComponent<AniDownToUp>();
+        ui.ingame.fxPerfect = gainStar;
+        ui.ingame.minimap = MakeMiniMap("minimap", ui.ingame.transform);
+        ui.ingame.minimap_test = MakeMiniMap("minimap_test", ui.ingame.transform);
+        foreach (GameObject panel in new[] { ui.ingame.panelSpeedMode, ui.ingame.panelRaceMode, ui.ingame.panelWordMode })
+            panel.SetActive(false);
+        foreach (Graphic g in new Graphic[] { ui.ingame.textReviveTimer, ui.ingame.challengePoint, ui.ingame.challengeTargetPoint, ui.ingame.challengeSec, ui.ingame.challengeTimer })
+            g.gameObject.SetActive(false);
+
+        ui.end = View<UIEnd>("end", root);
+        ui.end.starPrefab = Prefab("star", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
+        ui.end.reviveTimer = View<ActionRadial>("reviveTimer", ui.end.transform, true);
+        Label(ui.end.newBest.transform, "NEW BEST");
+        Label(ui.end.newBestTrack.transform, "NEW BEST ROAD");
+        Label(ui.end.buyReviveLife.transform, "Buy lives");
+        Label(ui.end.reviveByLife.transform, "Revive with a life");
+
+        ui.tutorial = View<UITutorial>("tutorial", root);
+        Label(ui.tutorial.transform, "Drag to steer");
+        ui.pause = View<UIPause>("pause", root);
+        Label(ui.pause.transform, "PAUSED");
+
+        ui.skin = View<UISkin>("skin", root);
+        ui.skin.nodePrefab = ListNode<UISkinButton>("skinButton");
+        ui.road = View<UIRoad>("road", root);
+        ui.road.nodePrefab = ListNode<UIRoadButton>("roadButton");
+        ui.tail = View<UITail>("tail", root);
+        ui.tail.nodePrefab = ListNode<UITailButton>("tailButton");
+
+        ui.challenge = View<UIChallenge>("challenge", root);
+        ui.challenge.challengeList = new[] { GameMode.CLASSIC, GameMode.SPEED, GameMode.WORD, GameMode.TWOTRACK }
+            .Select(mode => ChallengePage(ui.challenge.panelLists, mode)).ToArray();
+        ui.challengeReady = View<UIChallengeReady>("challengeReady", root);
+        foreach (GameObject panel in new[] { ui.challengeReady.panelChallenge, ui.challengeReady.panelRace, ui.challengeReady.panelWord })
+            panel.SetActive(false);
+        ui.challengeComplete = View<UIChallengeComplete>("challengeComplete", root);
+        ui.challengeComplete.text.text = "COMPLETE!";
+        Label(ui.challengeComplete.panelRaceComplete.transform, "TRACK CLEARED");
+        Label(ui.challengeComplete.panelRaceFailOnComplete.transform, "Goal not reached");
+        Label(ui.challengeComplete.raceSkipTrack.transform, "Skip track");
+        ui.challengeComplete.panelRaceComplete.SetActive(false);
+        ui.challengeComplete.panelRaceFailOnComplete.SetActive(false);
+        ui.challengeFail = View<UIChallengeFail>("challengeFail", root);
+        ui.challengeFail.reviveTimer = View<ActionRadial>("reviveTimer", ui.challengeFail.transform, true);
+        ui.challengeFail.textFail.text = "FAILED";
+        Label(ui.challengeFail.buyReviveLife.transform, "Buy lives");
+        Label(ui.challengeFail.reviveByLife.transform, "Revive with a life");
+        foreach (Text t in new[] { ui.challengeFail.textPlusSec, ui.challengeFail.textRaceRank, ui.challengeFail.textRaceRankTh, ui.challengeFail.textRaceSubject })
+            t.gameObject.SetActive(false);
+
+        ui.fade = View<UIFade>("fade", root);
+        ui.fade.loadingText.text = "Loading...";
+        ui.noticePopup = Popup<MsgBox>(root, "noticePopup", null);
+        ui.msgPopup = Popup<MsgBox>(root, "msgPopup", null);
+        ui.ratePopup = Popup<MsgBox>(root, "ratePopup", null);
+        ui.skinPopup = Popup<UISkinConditionPopup>(root, "skinPopup", "Locked");
+        ui.buySkinPopup = Popup<UISkinConditionPopup>(root, "buySkinPopup", "Buy this skin?");
+        ui.skinAlarmPopup = Popup<UISkinConditionPopup>(root, "skinAlarmPopup", "New skin unlocked! Use it?");
+        ui.skinAlarmPopupTest = Popup<UISkinConditionPopup>(root, "skinAlarmPopupTest", "New skin unlocked! See the skins?");
+        ui.challengeStartPopup = Popup<UIPopupChallengeStart>(root, "challengeStartPopup", "Start");
+        ui.buyHeartPopup = Popup<UIPopupBuyHeart>(root, "buyHeartPopup", "Buy 10 lives?");
+        ui.dailyHiddenSkinPopup = Popup<UIPopupDailyHiddenSkin>(root, "dailyHiddenSkinPopup", "Daily hidden skin");
+        ui.dailyHiddenSkinPopup.skin = Enumerable.Range(1, 6).Select(day =>
+        {
+            Image slot = Ui("skin" + day, ui.dailyHiddenSkinPopup.transform, typeof(Image)).GetComponent<Image>();
+            Ui("Image", slot.transform, typeof(Image));
+            return slot;
+        }).ToArray();
+        ui.dailyHiddenSkinPopup.day = Enumerable.Range(1, 6).Select(day => Label(ui.dailyHiddenSkinPopup.transform, "Day " + day, "day" + day)).ToArray();
+        ui.tryChallengePopup = Popup<UIPopupTryChallenges>(root, "tryChallengePopup", null);
+        ui.shopPopup = Popup<UIShopPopup>(root, "shopPopup", "Shop");
+        ui.shopPopup.prices = new[] { "noAds", "reviveLife", "gem1", "gem2", "gem3" }.Select(p => Label(ui.shopPopup.transform, "", p)).ToArray();
+    }
+
+    /// <summary>An effect prefab whose child 0 holds its Text.</summary>
+    static GameObject Effect(string name, string text)
+    {
+        GameObject fx = Prefab(name, typeof(RectTransform));
+        Label(fx.transform, text, "text");
+        return fx;
+    }
+
+    static T Popup<T>(Transform root, string name, string title) where T : MsgBox
+    {
+        T box = View<T>(name, root);
+        if (title != null)
+            box.text.text = title;
+        return box;
+    }
+
+    static GameObject ListNode<T>(string name) where T : Component
+    {
+        GameObject node = Prefab(name, typeof(RectTransform), typeof(T));
+        Fill(node.GetComponent<T>());
+        return node;
+    }
+
+    /// <summary>The HUD minimap: a ball that follows the current road's minimap line.</summary>
+    static MiniMap MakeMiniMap(string name, Transform parent)
+    {
+        MiniMap map = Ui(name, parent, typeof(MiniMap)).GetComponent<MiniMap>();
+        map.minimapReference = Ui("minimapReference", map.transform, typeof(SplineComputer)).GetComponent<SplineComputer>();
+        Fill(map);
+        map.follower = map.ball.gameObject.AddComponent<SplineFollower>();
+        map.gameObject.SetActive(false);
+        return map;
+    }
+
+    /// <summary>A page of the challenges screen: its counts and one button a stage.</summary>
+    static UIChallengePanel ChallengePage(Transform parent, GameMode mode)
+    {
+        UIChallengePanel page = Ui(mode.ToString(), parent, typeof(UIChallengePanel)).GetComponent<UIChallengePanel>();
+        page.mode = mode;
+        Fill(page);
+        int stages = GameLogic.Instance.GetTableCount(mode);
+        for (int i = 1; i <= stages; i++)
+        {
+            UIChallengeButton button = Ui("stage" + i, page.transform, typeof(UIChallengeButton)).GetComponent<UIChallengeButton>();
+            button.mode = mode;
+            button.stageNumber = i;
+            button.clearedColor = new Color(1f, 0.8f, 0f);
+            Fill(button);
+        }
+        return page;
+    }
+}
