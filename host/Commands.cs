@@ -69,19 +69,13 @@ public static class Commands
             Console.WriteLine("no such active object or component: " + objectName + " " + call);
             return;
         }
-        Button button = go.GetComponent<Button>();
-        if (button != null && !button.interactable)
-        {
-            Console.WriteLine("disabled: " + objectName);
-            return;
-        }
         MethodInfo method = type.GetMethods().First(m => m.Name == call.Substring(dot + 1) && m.GetParameters().Length == (arg == null ? 0 : 1)
             || m.Name == call.Substring(dot + 1) && m.GetParameters().All(p => p.IsOptional));
         object[] args = method.GetParameters().Select(p => arg == null ? p.DefaultValue : Convert.ChangeType(arg, p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
         method.Invoke(component, args);
     }
 
-    /// <summary>The active scene, the open screens and popups, every active text, the camera's colour and the player.</summary>
+    /// <summary>The active scene, the open screens and popups, every active text, the disabled buttons, the camera's colour and the player.</summary>
     static void PrintScreen()
     {
         Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);
@@ -93,6 +87,8 @@ public static class Commands
         }
         foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.text.Length > 0))
             Console.WriteLine("text: " + Path(text.transform) + " = " + text.text);
+        foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>().Where(b => !b.interactable))
+            Console.WriteLine("disabled: " + Path(button.transform));
         if (Camera.main != null)
             Console.WriteLine("camera: #" + Hex(Camera.main.backgroundColor));
         if (Player.Instance != null)

@@ -86,7 +86,7 @@ public class GameController : MonoSingleton<GameController> {
         // screen until other code resets it.
         if (bBeginImmediately) {
             curGameState = gamestateInGame;
-            gamestateInGame.Begin();
+            gamestateReady.End();
         } 
         else if (bBeginRaceImmediately) {
             // One-shot flag: it is cleared before use so a later scene load returns to the normal

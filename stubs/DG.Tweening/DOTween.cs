@@ -317,6 +317,20 @@ namespace DG.Tweening
             return new Tweener(target, duration, () => { from = get(); to = end(from); }, e => set(Vector3.LerpUnclamped(from, to, e)));
         }
 
+        /// <summary>Moves one axis of the value only; the others keep whatever they are set to meanwhile.</summary>
+        static Tweener Axis(object target, float duration, Func<Vector3> get, Action<Vector3> set, int axis, float endValue)
+        {
+            float from = 0f;
+            return new Tweener(target, duration, () => from = Component(get(), axis), e =>
+            {
+                Vector3 v = get();
+                float value = from + (endValue - from) * e;
+                set(new Vector3(axis == 0 ? value : v.x, axis == 1 ? value : v.y, axis == 2 ? value : v.z));
+            });
+        }
+
+        static float Component(Vector3 v, int axis) { return axis == 0 ? v.x : axis == 1 ? v.y : v.z; }
+
         static Tweener Fade(object target, float duration, Func<Color> get, Action<Color> set, float alpha)
         {
             Color from = default(Color);
@@ -346,22 +360,22 @@ namespace DG.Tweening
 
         public static Tweener DOScaleY(this Transform t, float endValue, float duration)
         {
-            return To(t, duration, () => t.localScale, v => t.localScale = v, v => new Vector3(v.x, endValue, v.z));
+            return Axis(t, duration, () => t.localScale, v => t.localScale = v, 1, endValue);
         }
 
         public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false)
         {
-            return To(t, duration, () => t.localPosition, v => t.localPosition = v, v => new Vector3(endValue, v.y, v.z));
+            return Axis(t, duration, () => t.localPosition, v => t.localPosition = v, 0, endValue);
         }
 
         public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration, bool snapping = false)
         {
-            return To(t, duration, () => t.localPosition, v => t.localPosition = v, v => new Vector3(v.x, endValue, v.z));
+            return Axis(t, duration, () => t.localPosition, v => t.localPosition = v, 1, endValue);
         }
 
         public static Tweener DOLocalMoveZ(this Transform t, float endValue, float duration, bool snapping = false)
         {
-            return To(t, duration, () => t.localPosition, v => t.localPosition = v, v => new Vector3(v.x, v.y, endValue));
+            return Axis(t, duration, () => t.localPosition, v => t.localPosition = v, 2, endValue);
         }
 
         public static Tweener DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
