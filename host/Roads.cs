@@ -30,10 +30,10 @@ public static partial class Scenes
 
     /// <summary>
     /// A road with lanes lane apart: a red platform across it (far enough from the start for the landing
-    /// hop to end before it), red balls down the middle, a green
-    /// platform, green balls with a red one in the left lane, a dash, a yellow platform, yellow balls
-    /// with a green one in the right lane, and a level jump before the end (race roads end in laps
-    /// instead). A word road carries its word's letters down the middle instead of balls.
+    /// hop to end before it), red balls down the middle, a dash (on a race road after the green balls,
+    /// in the left lane only), a green platform, green balls with a red one in the left lane, a yellow
+    /// platform, yellow balls with a green one in the right lane, and a level jump before the end (race
+    /// roads end in laps instead). A word road carries its word's letters down the middle instead of balls.
     /// </summary>
     static Map MakeMap(string name, float lane, bool levelJump, string word)
     {
@@ -58,7 +58,11 @@ public static partial class Scenes
         for (int i = 0; word != null && i < word.Length; i++)
             Marker(road.transform, "WordObject", "Untagged", 0f, 40f + i * 40f, 1f).AddComponent<WordObject>().character = word.Substring(i, 1);
 
-        Trigger(Node("Dash", road.transform, typeof(Dash)), width, 1f, 2f).transform.localPosition = new Vector3(0f, 0.5f, 205f);
+        // A race road's dash covers the left lane only: the rivals keep to the guides down the middle,
+        // so the ball gains on them by steering onto it.
+        // Before a level jump the dash comes after the red balls, far enough ahead for its boost to be
+        // over at the jump: a boost still running then would be taken off the next road's speed.
+        Trigger(Node("Dash", road.transform, typeof(Dash)), levelJump ? width : lane, 1f, 2f).transform.localPosition = new Vector3(levelJump ? 0f : -lane, 0.5f, levelJump ? 115f : 205f);
         if (levelJump)
             Trigger(Node("LevelJump", road.transform, typeof(LevelJump)), width * 2f, 3f, 2f).transform.localPosition = new Vector3(0f, 0.5f, RoadLength - 8f);
         return map;

@@ -35,6 +35,8 @@ public static partial class Scenes
         roads.roadList = Enumerable.Range(1, 15).Select(i =>
         {
             RoadInfo info = Prefab("Road" + i, typeof(RoadInfo)).GetComponent<RoadInfo>();
+            // Road i's own material, which the roads take when it is chosen.
+            info.road1 = Mat("road" + i, Color.white);
             Fill(info);
             return info;
         }).ToArray();

@@ -27,6 +27,9 @@ public static partial class Scenes
         Label(ui.ready.raceNotice.transform, "NEW RACE");
         Label(ui.ready.skinNotice.transform, "NEW SKIN");
         Label(ui.ready.challengeNotice.transform, "NEW STAGE");
+        Label(ui.ready.btnNoAds.transform, "No Ads");
+        Label(ui.ready.btnShop.transform, "Shop");
+        Label(ui.ready.btnBuyHeart.transform, "Buy lives");
         Label(ui.ready.btnNoAdsInShop.transform, "No Ads");
         ui.ready.panel.SetActive(false);
 
@@ -53,6 +56,12 @@ public static partial class Scenes
         Label(ui.end.newBestTrack.transform, "NEW BEST ROAD");
         Label(ui.end.buyReviveLife.transform, "Buy lives");
         Label(ui.end.reviveByLife.transform, "Revive with a life");
+        // The revive choices sit on the revive panel, which the end screen hides when no revive is offered.
+        Label(ui.end.btnRevive.transform, "Revive (video)");
+        ui.end.reviveTimer.transform.SetParent(ui.end.btnRevive.transform, false);
+        ui.end.textCurrentReviveLife.transform.SetParent(ui.end.reviveByLife.transform, false);
+        foreach (Component c in new Component[] { ui.end.btnRevive, ui.end.buyReviveLife.transform, ui.end.reviveByLife.transform })
+            c.transform.SetParent(ui.end.panelRevive.transform, false);
 
         ui.tutorial = View<UITutorial>("tutorial", root);
         Label(ui.tutorial.transform, "Drag to steer");
@@ -70,6 +79,12 @@ public static partial class Scenes
         ui.challenge.challengeList = new[] { GameMode.CLASSIC, GameMode.SPEED, GameMode.WORD, GameMode.TWOTRACK }
             .Select(mode => ChallengePage(ui.challenge.panelLists, mode)).ToArray();
         ui.challengeReady = View<UIChallengeReady>("challengeReady", root);
+        // Each mission kind's texts sit on its own sub-panel.
+        ui.challengeReady.msg.transform.SetParent(ui.challengeReady.panelChallenge.transform, false);
+        foreach (Text t in new[] { ui.challengeReady.raceTrack, ui.challengeReady.raceDesc })
+            t.transform.SetParent(ui.challengeReady.panelRace.transform, false);
+        foreach (Text t in new[] { ui.challengeReady.wordMission, ui.challengeReady.wordDesc })
+            t.transform.SetParent(ui.challengeReady.panelWord.transform, false);
         foreach (GameObject panel in new[] { ui.challengeReady.panelChallenge, ui.challengeReady.panelRace, ui.challengeReady.panelWord })
             panel.SetActive(false);
         ui.challengeComplete = View<UIChallengeComplete>("challengeComplete", root);
@@ -77,6 +92,7 @@ public static partial class Scenes
         Label(ui.challengeComplete.panelRaceComplete.transform, "TRACK CLEARED");
         Label(ui.challengeComplete.panelRaceFailOnComplete.transform, "Goal not reached");
         Label(ui.challengeComplete.raceSkipTrack.transform, "Skip track");
+        ui.challengeComplete.raceSkipTrack.SetActive(false);
         ui.challengeComplete.panelRaceComplete.SetActive(false);
         ui.challengeComplete.panelRaceFailOnComplete.SetActive(false);
         ui.challengeFail = View<UIChallengeFail>("challengeFail", root);
@@ -84,6 +100,12 @@ public static partial class Scenes
         ui.challengeFail.textFail.text = "FAILED";
         Label(ui.challengeFail.buyReviveLife.transform, "Buy lives");
         Label(ui.challengeFail.reviveByLife.transform, "Revive with a life");
+        // As on the end screen: the revive choices sit on the revive panel, hidden when no revive is offered.
+        Label(ui.challengeFail.btnRevive.transform, "Revive (video)");
+        ui.challengeFail.reviveTimer.transform.SetParent(ui.challengeFail.btnRevive.transform, false);
+        ui.challengeFail.textCurrentReviveLife.transform.SetParent(ui.challengeFail.reviveByLife.transform, false);
+        foreach (Component c in new Component[] { ui.challengeFail.btnRevive, ui.challengeFail.buyReviveLife.transform, ui.challengeFail.reviveByLife.transform })
+            c.transform.SetParent(ui.challengeFail.panelRevive.transform, false);
         foreach (Text t in new[] { ui.challengeFail.textPlusSec, ui.challengeFail.textRaceRank, ui.challengeFail.textRaceRankTh, ui.challengeFail.textRaceSubject })
             t.gameObject.SetActive(false);
 
@@ -97,6 +119,9 @@ public static partial class Scenes
         ui.skinAlarmPopup = Popup<UISkinConditionPopup>(root, "skinAlarmPopup", "New skin unlocked! Use it?");
         ui.skinAlarmPopupTest = Popup<UISkinConditionPopup>(root, "skinAlarmPopupTest", "New skin unlocked! See the skins?");
         ui.challengeStartPopup = Popup<UIPopupChallengeStart>(root, "challengeStartPopup", "Start");
+        // The word texts sit on the word panel, hidden for the other modes.
+        foreach (Text t in new[] { ui.challengeStartPopup.wordSubTitle, ui.challengeStartPopup.wordMsg })
+            t.transform.SetParent(ui.challengeStartPopup.wordPanel.transform, false);
         ui.buyHeartPopup = Popup<UIPopupBuyHeart>(root, "buyHeartPopup", "Buy 10 lives?");
         ui.dailyHiddenSkinPopup = Popup<UIPopupDailyHiddenSkin>(root, "dailyHiddenSkinPopup", "Daily hidden skin");
         ui.dailyHiddenSkinPopup.skin = Enumerable.Range(1, 6).Select(day =>
@@ -109,6 +134,8 @@ public static partial class Scenes
         ui.tryChallengePopup = Popup<UIPopupTryChallenges>(root, "tryChallengePopup", null);
         ui.shopPopup = Popup<UIShopPopup>(root, "shopPopup", "Shop");
         ui.shopPopup.prices = new[] { "noAds", "reviveLife", "gem1", "gem2", "gem3" }.Select(p => Label(ui.shopPopup.transform, "", p)).ToArray();
+        // The shop's own no-ads button sits in the shop.
+        ui.ready.btnNoAdsInShop.transform.SetParent(ui.shopPopup.transform, false);
     }
 
     /// <summary>An effect prefab whose child 0 holds its Text.</summary>

@@ -128,8 +128,9 @@ public class RaceManager : MonoSingleton<RaceManager>
         for (int i = 0; i < aiLanes.Length; i++)
         {
             AI ai = Instantiate(aiPrefab);
-            // From a little slower than the ball to a little faster, all faster on later tracks.
-            float speedRate = 0.92f + 0.05f * i + 0.001f * (curInfo.key - 1);
+            // From a little slower than the ball to a little faster, all faster on later tracks; the
+            // fastest stays within reach of a ball that takes the dash of every lap.
+            float speedRate = 0.93f + 0.04f * i + 0.0005f * (curInfo.key - 1);
             ai.Init(skins[i], aiLanes[i], speedRate);
             aiList.Add(ai);
         }

@@ -22,7 +22,7 @@ public class TailManager : MonoSingleton<TailManager>
         temp.Add(3, new SkinTable(3, 4,  2));
         temp.Add(4, new SkinTable(4, 5,  3));
         temp.Add(5, new SkinTable(5, 2, 50));
-        temp.Add(6, new SkinTable(6, 6, 10));
+        temp.Add(6, new SkinTable(6, 1, 300));
         foreach (var t in temp)
             t.Value.unlockname = NEW_UNLOCK_SKIN;
         table = temp;

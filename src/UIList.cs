@@ -19,6 +19,8 @@ namespace dc
             for (int i = content.transform.childCount + 1; i <= count; i++)
             {
                 GameObject node = Instantiate(nodePrefab, content.transform);
+                // Named by id, so each entry can be told apart (skinButton3 is skin 3).
+                node.name = nodePrefab.name + i;
                 OnInstantiateNode(i, node);
             }
         }

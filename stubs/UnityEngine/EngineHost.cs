@@ -129,7 +129,12 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in objects.ToArray())
+            {
                 go.destroyed = true;
+                // Their components go with them: a reference kept from before (a cached singleton) equals null.
+                foreach (Component c in go.components)
+                    c.destroyed = true;
+            }
             objects.Clear();
             destroyQueue.Clear();
             contacts.Clear();
