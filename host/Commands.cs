@@ -69,6 +69,11 @@ public static class Commands
             Console.WriteLine("no such active object or component: " + objectName + " " + call);
             return;
         }
+        if (component is IPurchaseDelegate && typeof(IPurchaseDelegate).GetMethod(call.Substring(dot + 1)) != null)
+        {
+            Console.WriteLine("not a button: " + call + " is the store's own callback");
+            return;
+        }
         MethodInfo method = type.GetMethods().First(m => m.Name == call.Substring(dot + 1) && m.GetParameters().Length == (arg == null ? 0 : 1)
             || m.Name == call.Substring(dot + 1) && m.GetParameters().All(p => p.IsOptional));
         object[] args = method.GetParameters().Select(p => arg == null ? p.DefaultValue : Convert.ChangeType(arg, p.ParameterType, CultureInfo.InvariantCulture)).ToArray();

@@ -103,21 +103,24 @@ public static partial class Scenes
     /// <summary>A colour ball with its wider miss zone: passing it by close enough without taking it is a miss.</summary>
     static GameObject BallPrefab(string name, string tag, Material mat)
     {
-        GameObject ball = Prefab(name, typeof(Ball));
-        ball.tag = tag;
-        ball.AddComponent<MeshRenderer>().sharedMaterial = mat;
-        Trigger(ball, 0.8f, 1f, 3f);
+        GameObject ball = Pickup<Ball>(name, tag, mat, 0.8f, 3f);
         Trigger(Node("MissChecker", ball.transform, typeof(MissChecker)), 2.6f, 1f, 3f);
         return ball;
     }
 
     static GameObject PlatformPrefab(string name, string tag, Material mat)
     {
-        GameObject platform = Prefab(name, typeof(Platform));
-        platform.tag = tag;
-        platform.AddComponent<MeshRenderer>().sharedMaterial = mat;
-        Trigger(platform, 1f, 1f, 2f);
-        return platform;
+        return Pickup<Platform>(name, tag, mat, 1f, 2f);
+    }
+
+    /// <summary>A coloured object of the road that the ball runs into.</summary>
+    static GameObject Pickup<T>(string name, string tag, Material mat, float width, float length) where T : Component
+    {
+        GameObject go = Prefab(name, typeof(T));
+        go.tag = tag;
+        go.AddComponent<MeshRenderer>().sharedMaterial = mat;
+        Trigger(go, width, 1f, length);
+        return go;
     }
 
     static GameObject BallLRPrefab(string name, GameObject[] balls)

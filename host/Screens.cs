@@ -51,17 +51,9 @@ public static partial class Scenes
 
         ui.end = View<UIEnd>("end", root);
         ui.end.starPrefab = Prefab("star", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
-        ui.end.reviveTimer = View<ActionRadial>("reviveTimer", ui.end.transform, true);
+        ui.end.reviveTimer = RevivePanel(ui.end.panelRevive, ui.end.btnRevive, ui.end.textCurrentReviveLife, ui.end.buyReviveLife, ui.end.reviveByLife);
         Label(ui.end.newBest.transform, "NEW BEST");
         Label(ui.end.newBestTrack.transform, "NEW BEST ROAD");
-        Label(ui.end.buyReviveLife.transform, "Buy lives");
-        Label(ui.end.reviveByLife.transform, "Revive with a life");
-        // The revive choices sit on the revive panel, which the end screen hides when no revive is offered.
-        Label(ui.end.btnRevive.transform, "Revive (video)");
-        ui.end.reviveTimer.transform.SetParent(ui.end.btnRevive.transform, false);
-        ui.end.textCurrentReviveLife.transform.SetParent(ui.end.reviveByLife.transform, false);
-        foreach (Component c in new Component[] { ui.end.btnRevive, ui.end.buyReviveLife.transform, ui.end.reviveByLife.transform })
-            c.transform.SetParent(ui.end.panelRevive.transform, false);
 
         ui.tutorial = View<UITutorial>("tutorial", root);
         Label(ui.tutorial.transform, "Drag to steer");
@@ -96,16 +88,9 @@ public static partial class Scenes
         ui.challengeComplete.panelRaceComplete.SetActive(false);
         ui.challengeComplete.panelRaceFailOnComplete.SetActive(false);
         ui.challengeFail = View<UIChallengeFail>("challengeFail", root);
-        ui.challengeFail.reviveTimer = View<ActionRadial>("reviveTimer", ui.challengeFail.transform, true);
+        ui.challengeFail.reviveTimer = RevivePanel(ui.challengeFail.panelRevive, ui.challengeFail.btnRevive, ui.challengeFail.textCurrentReviveLife,
+            ui.challengeFail.buyReviveLife, ui.challengeFail.reviveByLife);
         ui.challengeFail.textFail.text = "FAILED";
-        Label(ui.challengeFail.buyReviveLife.transform, "Buy lives");
-        Label(ui.challengeFail.reviveByLife.transform, "Revive with a life");
-        // As on the end screen: the revive choices sit on the revive panel, hidden when no revive is offered.
-        Label(ui.challengeFail.btnRevive.transform, "Revive (video)");
-        ui.challengeFail.reviveTimer.transform.SetParent(ui.challengeFail.btnRevive.transform, false);
-        ui.challengeFail.textCurrentReviveLife.transform.SetParent(ui.challengeFail.reviveByLife.transform, false);
-        foreach (Component c in new Component[] { ui.challengeFail.btnRevive, ui.challengeFail.buyReviveLife.transform, ui.challengeFail.reviveByLife.transform })
-            c.transform.SetParent(ui.challengeFail.panelRevive.transform, false);
         foreach (Text t in new[] { ui.challengeFail.textPlusSec, ui.challengeFail.textRaceRank, ui.challengeFail.textRaceRankTh, ui.challengeFail.textRaceSubject })
             t.gameObject.SetActive(false);
 
@@ -136,6 +121,21 @@ public static partial class Scenes
         ui.shopPopup.prices = new[] { "noAds", "reviveLife", "gem1", "gem2", "gem3" }.Select(p => Label(ui.shopPopup.transform, "", p)).ToArray();
         // The shop's own no-ads button sits in the shop.
         ui.ready.btnNoAdsInShop.transform.SetParent(ui.shopPopup.transform, false);
+    }
+
+    /// <summary>
+    /// The revive choices of the end and fail screens, on the revive panel that the screen hides when no
+    /// revive is offered; returns the countdown on the video button.
+    /// </summary>
+    static ActionRadial RevivePanel(GameObject panel, Button video, Text lives, GameObject buyLives, GameObject byLife)
+    {
+        Label(video.transform, "Revive (video)");
+        Label(buyLives.transform, "Buy lives");
+        Label(byLife.transform, "Revive with a life");
+        lives.transform.SetParent(byLife.transform, false);
+        foreach (Transform t in new[] { video.transform, buyLives.transform, byLife.transform })
+            t.SetParent(panel.transform, false);
+        return View<ActionRadial>("reviveTimer", video.transform, true);
     }
 
     /// <summary>An effect prefab whose child 0 holds its Text.</summary>

@@ -58,26 +58,12 @@ public abstract class ChallengeModeManager<T, TInfo> : MonoSingleton<T>
     }
 
     /// <summary>
-    /// Carries the ball from the origin onto the first road; the later roads are reached through
-    /// their level jumps.
+    /// Carries the ball from the origin onto the first road as in endless mode; the later roads are
+    /// reached through their level jumps.
     /// </summary>
     public void OnEndReached()
     {
-        Player.Instance.spline.onEndReached += () =>
-        {
-            if (Player.Instance.Track == 0)
-            {
-                MonoSingleton<StageManager>.Instance.Generate(1);
-                Player.Instance.spline.computer = MonoSingleton<StageManager>.Instance.GetNextMap();
-                Player.Instance.spline.Restart();
-
-                Player.Instance.LevelUp();
-                MonoSingleton<UI>.Instance.ingame.ShowTrack();
-
-                Map map = Player.Instance.spline.computer.GetComponent<Map>();
-                if (map) map.SetMiniMap();
-            }
-        };
+        MonoSingleton<GameLogic>.Instance.OnEndReachedOnEndless();
     }
 
     /// <summary>

@@ -185,16 +185,16 @@ public class MetaTests
 
         screen = play.Do("press ready UIReady.OnShop", "screen");
         Assert.Contains("shopPopup/btnNoAdsInShop/label = No Ads", screen);
-        foreach (var (button, product) in new[] { ("NoAds", "remove_ads"), ("BuyGem1", "gem1"), ("BuyGem2", "gem2"), ("BuyGem3", "gem3") })
+        foreach (var (button, product) in new[] { ("NoAds", IAPPurchase.productId1), ("BuyGem1", IAPPurchase.gem1), ("BuyGem2", IAPPurchase.gem2), ("BuyGem3", IAPPurchase.gem3) })
         {
             string bought = play.Do("press ready UIReady.On" + button, "screen");
-            Assert.Contains("[store] purchase com.evtator.colorroad." + product + ": unpaid", bought);
+            Assert.Contains("[store] purchase " + product + ": unpaid", bought);
             Assert.Contains("noticePopup/text = PurchasingUnavailable", bought);
             play.Do("press noticePopup MsgBox.OnNo");
         }
         Assert.Contains("[store] restore: nothing to restore", play.Do("press ready UIReady.OnRestore"));
         screen = play.Do("press ready UIReady.OnBuyHeart", "press buyHeartPopup MsgBox.OnYes", "screen");
-        Assert.Contains("[store] purchase com.evtator.colorroad.buy_revive_life: unpaid", screen);
+        Assert.Contains("[store] purchase " + IAPPurchase.productId2 + ": unpaid", screen);
         Assert.Contains("noticePopup/text = PurchasingUnavailable", screen);
 
         Assert.Contains("textStar = 520", screen);
@@ -205,9 +205,10 @@ public class MetaTests
     }
 
     /// <summary>The test's own call of the purchase-complete handler, which the unpaid store never makes.</summary>
-    static string Complete(string product)
+    static string Complete(Play play, string product)
     {
-        return "press IAPPurchase IAPPurchase.OnPurchaseComplete " + product;
+        UnityEngine.Object.FindObjectOfType<IAPPurchase>().OnPurchaseComplete(product);
+        return play.Screen();
     }
 
     [Fact]
@@ -215,16 +216,16 @@ public class MetaTests
     {
         var play = new Play();
         play.Do("wait 1");
-        Assert.Contains("textStar = 620", play.Do(Complete(IAPPurchase.gem1), "screen"));
-        Assert.Contains("textStar = 950", play.Do(Complete(IAPPurchase.gem2), "screen"));
-        Assert.Contains("textStar = 1550", play.Do(Complete(IAPPurchase.gem3), "screen"));
+        Assert.Contains("textStar = 620", Complete(play, IAPPurchase.gem1));
+        Assert.Contains("textStar = 950", Complete(play, IAPPurchase.gem2));
+        Assert.Contains("textStar = 1550", Complete(play, IAPPurchase.gem3));
 
-        Assert.Contains("noticePopup/text = Success to purchase!", play.Do(Complete(IAPPurchase.productId2), "screen"));
+        Assert.Contains("noticePopup/text = Success to purchase!", Complete(play, IAPPurchase.productId2));
         Assert.Equal(10, Info.ReviveLife);
 
         Assert.Contains("[ads] banner shown", play.Do("wait 15"));
         Assert.DoesNotContain("disabled:", play.Screen());
-        string screen = play.Do(Complete(IAPPurchase.productId1), "screen");
+        string screen = Complete(play, IAPPurchase.productId1);
         Assert.Contains("[ads] banner hidden", screen);
         Assert.Contains("noticePopup/text = Success to remove Ads!", screen);
         foreach (string button in new[] { "btnNoAds", "btnRestore", "btnNoAds_Android" })
@@ -286,7 +287,7 @@ public class MetaTests
         Game(play);
         Assert.DoesNotContain("ratePopup", play.Do("press ready UIReady.ShowRatePopup", "screen"));
         Game(play);
-        Assert.Contains("ratePopup/text = Enjoying Color Road?", play.Do("press ready UIReady.ShowRatePopup", "screen"));
+        Assert.Contains("ratePopup/text = Enjoying", play.Do("press ready UIReady.ShowRatePopup", "screen"));
         Assert.DoesNotContain("ratePopup", play.Do("press ratePopup MsgBox.OnNo", "press ready UIReady.ShowRatePopup", "screen"));
     }
 

@@ -47,13 +47,14 @@ public sealed class Play
         Commands.Start();
     }
 
-    /// <summary>Runs the commands and returns what they printed.</summary>
+    /// <summary>Runs the commands and returns what was printed since the last call.</summary>
     public string Do(params string[] commands)
     {
-        output.GetStringBuilder().Clear();
         foreach (string line in commands)
             Commands.Run(line);
-        return output.ToString();
+        string printed = output.ToString();
+        output.GetStringBuilder().Clear();
+        return printed;
     }
 
     public string Screen() { return Do("screen"); }
