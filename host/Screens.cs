@@ -24,6 +24,8 @@ public static partial class Scenes
         Label(ui.ready.imgPrivacyPolicy.transform, "Privacy");
         ui.ready.imgPrivacyPolicy.gameObject.SetActive(false);
         Label(ui.ready.panel.transform, "TAP TO START");
+        Label(ui.ready.textScore.transform, "BEST");
+        Label(ui.ready.textTrack.transform, "ROAD");
         Label(ui.ready.raceNotice.transform, "NEW RACE");
         Label(ui.ready.skinNotice.transform, "NEW SKIN");
         Label(ui.ready.challengeNotice.transform, "NEW STAGE");

@@ -97,7 +97,6 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public bool isKinematic { get; set; }
     }
 
     /// <summary>A box along the world axes (rotation is not applied), scaled by the object's scale.</summary>

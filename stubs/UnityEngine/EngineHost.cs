@@ -70,7 +70,6 @@ namespace UnityEngine
                 Physics();
             }
 
-            Time.unscaledDeltaTime = FrameTime;
             Time.deltaTime = FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
             foreach (MonoBehaviour mb in Behaviours())

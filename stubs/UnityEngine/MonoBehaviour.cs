@@ -26,15 +26,6 @@ namespace UnityEngine
             EngineHost.coroutines.RemoveAll(c => c.owner == this && c.methodName == methodName);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            EngineHost.coroutines.Remove(routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            EngineHost.coroutines.RemoveAll(c => c.owner == this);
-        }
     }
 
     public class YieldInstruction

@@ -100,7 +100,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
 
         public GameObject() : this("New Game Object") { }
 
@@ -165,17 +164,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            foreach (GameObject go in transform.Subtree())
-            {
-                T c = go.GetComponent<T>();
-                if (c != null && !c.Equals(null))
-                    return c;
-            }
-            return default(T);
-        }
-
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component AddComponent(Type type)
@@ -190,16 +178,6 @@ namespace UnityEngine
             c.gameObject = this;
             components.Add(c);
             return c;
-        }
-
-        /// <summary>Calls the named message on every behaviour of this object.</summary>
-        public void SendMessage(string methodName, object value = null)
-        {
-            foreach (Component c in components.ToArray())
-            {
-                if (c is MonoBehaviour mb)
-                    EngineHost.Send(mb, methodName, value == null ? null : new[] { value });
-            }
         }
 
         public static GameObject Find(string name)
@@ -228,8 +206,6 @@ namespace UnityEngine
         public bool CompareTag(string t) { return owner.tag == t; }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
-        public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-        public void SendMessage(string methodName, object value = null) { owner.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -264,7 +240,6 @@ namespace UnityEngine
             bool rect = src.transform is RectTransform;
             var copy = new GameObject(src.name, rect ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
             copy.tag = src.tag;
-            copy.layer = src.layer;
             copy.activeSelfValue = src.activeSelfValue;
             map[src] = copy;
             map[src.transform] = copy.transform;

@@ -11,7 +11,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
@@ -66,8 +65,6 @@ namespace UnityEngine
             if (Environment.GetEnvironmentVariable("GAME_LOG") == "1")
                 Console.Error.WriteLine(message);
         }
-
-        public static void LogError(object message) { Console.Error.WriteLine("error: " + message); }
     }
 
     public static class PlayerPrefs
@@ -113,8 +110,6 @@ namespace UnityEngine
         }
 
         public static void SetString(string key, string value) { Set(key, value); }
-
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
         static void Set(string key, string value)
         {

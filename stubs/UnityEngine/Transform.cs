@@ -1,6 +1,5 @@
 // Stand-in for the engine's Transform and RectTransform: the hierarchy and local/world position, rotation
 // and scale.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,7 +10,7 @@ namespace UnityEngine
         Self,
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [System.NonSerialized] private Transform parentValue;
         [System.NonSerialized] internal readonly List<Transform> children = new List<Transform>();
@@ -40,8 +39,6 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
 
         public Transform GetChild(int index) { return children[index]; }
-
-        public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
         /// <summary>A direct child by name, or a path of names separated by '/'.</summary>
         public Transform Find(string n)
@@ -100,15 +97,10 @@ namespace UnityEngine
             set { localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-
         public Vector3 lossyScale
         {
             get { return parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); }
         }
-
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public void SetPositionAndRotation(Vector3 pos, Quaternion rot)
         {
