@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -196,7 +195,7 @@ public class ChallengeTests
     [Fact]
     public void ClearIsSavedOnceAStageAndCountedWhereItShows()
     {
-        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
+        string prefs = Play.SavedPrefs("");
         var play = new Play(prefs: prefs);
         play.Do("wait 1");
         Assert.Equal(1, MonoSingleton<RoadManager>.Instance.GetUnlockedCount());
@@ -229,7 +228,7 @@ public class ChallengeTests
     [Fact]
     public void NewStageShowsUntilItsPageIsSeen()
     {
-        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
+        string prefs = Play.SavedPrefs("");
         var play = new Play(prefs: prefs);
         Assert.Contains("NEW STAGE", play.Do("wait 1", "screen"));
         // The classic page alone: the speed and word stages are still new.

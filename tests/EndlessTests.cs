@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,16 +10,6 @@ public class EndlessTests
     static string SteerLeft(Play play, string after)
     {
         return play.Do("wait " + after, "down 0.5", "wait 0.05", "move 0", "wait 0.05", "up");
-    }
-
-    static string Output(Action action)
-    {
-        TextWriter old = Console.Out;
-        var w = new StringWriter();
-        Console.SetOut(w);
-        action();
-        Console.SetOut(old);
-        return w.ToString();
     }
 
     [Fact]
@@ -161,11 +150,11 @@ public class EndlessTests
     [Fact]
     public void PointEventsGoByRangesSharingBoundariesThenByHundreds()
     {
-        string s = Output(() =>
-        {
-            foreach (int point in new[] { 0, 19, 20, 40, 55, 299, 300, 1234 })
-                GameInfo.LogEventGetPoint(point);
-        });
+        var play = new Play();
+        play.Do();
+        foreach (int point in new[] { 0, 19, 20, 40, 55, 299, 300, 1234 })
+            GameInfo.LogEventGetPoint(point);
+        string s = play.Do();
         Assert.Equal(new[] { "00000_00020", "00000_00020", "00020_00040", "00020_00040", "00040_00060", "00250_00300", "00300_00400", "01200_01300" },
             s.Split('\n').Where(l => l.StartsWith("[analytics] POINT_")).Select(l => l.Substring(18)));
     }
@@ -189,7 +178,7 @@ public class EndlessTests
     [Fact]
     public void BestScoreAndRoadStaySavedOverAWorseRun()
     {
-        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
+        string prefs = Play.SavedPrefs("");
         var play = new Play(prefs: prefs);
         play.StartRun();
         SteerLeft(play, "5.2");

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -22,17 +21,10 @@ public class MetaTests
         return play.Do("pause", "press GameController GameStateInGame.OnGoMain", "wait 1");
     }
 
-    static string Prefs(string lines)
-    {
-        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
-        File.WriteAllText(path, lines.Replace(' ', '\t'));
-        return path;
-    }
-
     [Fact]
     public void J12_SkinsScreenShowsGoalsAndAppliesTheChosenSkin()
     {
-        string prefs = Prefs("");
+        string prefs = Play.SavedPrefs("");
         var play = new Play(prefs: prefs);
         play.Do("wait 1");
         Info.IncreaseGameStat(GameInfo.STAT_PLAYGAMES, 5);
@@ -62,7 +54,7 @@ public class MetaTests
     [Fact]
     public void J13_RoadsScreenAppliesTheChosenRoad()
     {
-        string prefs = Prefs("");
+        string prefs = Play.SavedPrefs("");
         var play = new Play(prefs: prefs);
         play.Do("wait 1");
         Info.IncreaseGameStat(GameInfo.STAT_PLAYDAYS, 2);
@@ -86,7 +78,7 @@ public class MetaTests
     [Fact]
     public void J14_TailsScreenReplacesTheBallsTail()
     {
-        string prefs = Prefs("");
+        string prefs = Play.SavedPrefs("");
         var play = new Play(prefs: prefs);
         play.Do("wait 1");
         Info.IncreaseGameStat(GameInfo.STAT_PLAYGAMES, 10);
@@ -110,7 +102,7 @@ public class MetaTests
     [Fact]
     public void Tails_EachUnlocksByAGoalTheGameCounts()
     {
-        var play = new Play(prefs: Prefs("BestScore 300\nPLAYGAMES 50\nPLAYDAYS 2\nUSEREVIVE 3\n"));
+        var play = new Play(prefs: Play.SavedPrefs("BestScore 300\nPLAYGAMES 50\nPLAYDAYS 2\nUSEREVIVE 3\n"));
         Assert.Contains("tail/curCount = 6", play.Do("wait 1", "press ready UIReady.OnBalls", "wait 0.5", "press skin UISkin.OnTail", "wait 0.5", "screen"));
     }
 
@@ -140,7 +132,7 @@ public class MetaTests
     [Fact]
     public void J16_SettingsFanOutAndTheTogglesSilenceVibrationAndSound()
     {
-        string prefs = Prefs("");
+        string prefs = Play.SavedPrefs("");
         var play = new Play(cohort: "ADD_SOUND", gdpr: "1", prefs: prefs);
         string screen = play.Do("wait 1", "press ready UIReady.OnSetting", "wait 0.5", "screen");
         Assert.Contains("vibrate/label", screen);
@@ -257,7 +249,7 @@ public class MetaTests
     [Fact]
     public void DailyHiddenSkin_OncePerNewPlayDay_DaysOneToSix()
     {
-        var play = new Play(prefs: Prefs("PLAYDAYS 2\nPLAYDAYS_TIMESTAMP 01/01/2000\nGAINED_DAILYSKIN 2\nUNLOCKEDSKIN_25 1\nUNLOCKEDSKIN_26 1\n"));
+        var play = new Play(prefs: Play.SavedPrefs("PLAYDAYS 2\nPLAYDAYS_TIMESTAMP 01/01/2000\nGAINED_DAILYSKIN 2\nUNLOCKEDSKIN_25 1\nUNLOCKEDSKIN_26 1\n"));
         play.Do("wait 1");
         Assert.DoesNotContain("dailyHiddenSkinPopup", Open(play));
         Game(play);
@@ -271,7 +263,7 @@ public class MetaTests
         Game(play);
         Assert.DoesNotContain("dailyHiddenSkinPopup", Open(play));
 
-        play = new Play(prefs: Prefs("PLAYDAYS 6\nPLAYDAYS_TIMESTAMP 01/01/2000\nGAINED_DAILYSKIN 6\n"));
+        play = new Play(prefs: Play.SavedPrefs("PLAYDAYS 6\nPLAYDAYS_TIMESTAMP 01/01/2000\nGAINED_DAILYSKIN 6\n"));
         Game(play);
         Assert.Equal(7, Info.GetAchieveGameStat(GameInfo.STAT_PLAYDAYS));
         Assert.DoesNotContain("dailyHiddenSkinPopup", Open(play));
@@ -280,10 +272,10 @@ public class MetaTests
     [Fact]
     public void RatePopup_OnceAfterMoreThanFifteenGames_NotBeforeAPlay()
     {
-        var play = new Play(prefs: Prefs("PLAYGAMES 20\n"));
+        var play = new Play(prefs: Play.SavedPrefs("PLAYGAMES 20\n"));
         Assert.DoesNotContain("ratePopup", play.Do("wait 1", "press ready UIReady.ShowRatePopup", "screen"));
 
-        play = new Play(prefs: Prefs("PLAYGAMES 14\n"));
+        play = new Play(prefs: Play.SavedPrefs("PLAYGAMES 14\n"));
         Game(play);
         Assert.DoesNotContain("ratePopup", play.Do("press ready UIReady.ShowRatePopup", "screen"));
         Game(play);

@@ -59,6 +59,14 @@ public sealed class Play
 
     public string Screen() { return Do("screen"); }
 
+    /// <summary>A PlayerPrefs file holding the given "KEY VALUE" lines, as a saved game would.</summary>
+    public static string SavedPrefs(string lines)
+    {
+        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
+        File.WriteAllText(path, lines.Replace(' ', '\t'));
+        return path;
+    }
+
     /// <summary>From the ready screen into play, past the first play's tutorial.</summary>
     public void StartRun()
     {

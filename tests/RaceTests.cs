@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -9,9 +7,7 @@ public class RaceTests
     /// <summary>A launch whose saved game stands at that track (tutorial seen), on the race's ready screen.</summary>
     static Play AtTrack(int track, string rewardedAvailable = null, string rewardedWatched = null)
     {
-        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
-        File.WriteAllText(prefs, $"RaceLevel\t{track}\nSHOW_TUTORIAL\t1\n");
-        var play = new Play(rewardedAvailable: rewardedAvailable, rewardedWatched: rewardedWatched, prefs: prefs);
+        var play = new Play(rewardedAvailable: rewardedAvailable, rewardedWatched: rewardedWatched, prefs: Play.SavedPrefs($"RaceLevel {track}\nSHOW_TUTORIAL 1\n"));
         play.Do("wait 1", "press ready UIReady.OnRace", "wait 0.5");
         return play;
     }
