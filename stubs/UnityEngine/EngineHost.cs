@@ -18,7 +18,7 @@ namespace UnityEngine
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly HashSet<(BoxCollider, BoxCollider)> contacts = new HashSet<(BoxCollider, BoxCollider)>();
-        static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> messages = new Dictionary<(Type, string, int), MethodInfo>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static string pendingScene;
         internal static string activeScene = string.Empty;
@@ -384,7 +384,7 @@ namespace UnityEngine
         {
             int argc = args == null ? 0 : args.Length;
             Type type = mb.GetType();
-            if (!messages.TryGetValue((type, message + argc), out MethodInfo method))
+            if (!messages.TryGetValue((type, message, argc), out MethodInfo method))
             {
                 for (Type t = type; method == null && t != typeof(MonoBehaviour); t = t.BaseType)
                 {
@@ -397,7 +397,7 @@ namespace UnityEngine
                         }
                     }
                 }
-                messages[(type, message + argc)] = method;
+                messages[(type, message, argc)] = method;
             }
             if (method == null)
                 return;
