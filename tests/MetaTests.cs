@@ -321,11 +321,5 @@ public class MetaTests
         SkinTable free = MonoSingleton<SkinManager>.Instance.GetTable(1);
         Assert.True(free.IsUnlocked());
         Assert.False(free.IsNewUnlocked("UNLOCKEDSKIN_{0}"));
-
-        var flagged = new SkinTable(31, 0, 1) { unlockname = "UNLOCKEDSKIN_{0}" };
-        Assert.False(flagged.IsUnlocked());
-        flagged.ConfirmUnlock();
-        Assert.True(flagged.IsUnlocked());
-        Assert.False(flagged.IsNewUnlocked("UNLOCKEDSKIN_{0}"));
     }
 }

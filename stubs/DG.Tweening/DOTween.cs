@@ -14,7 +14,6 @@ namespace DG.Tweening
     public enum Ease
     {
         Unset,
-        Linear,
         InOutQuad,
     }
 
@@ -39,13 +38,6 @@ namespace DG.Tweening
 
         public void Kill(bool complete = false)
         {
-            if (killed)
-                return;
-            if (complete && !done)
-            {
-                loops = 1;
-                Advance(float.MaxValue);
-            }
             killed = true;
         }
 
@@ -104,7 +96,6 @@ namespace DG.Tweening
         {
             switch (ease)
             {
-                case Ease.Linear: return t;
                 case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
                 default: return 1f - (1f - t) * (1f - t);
             }

@@ -57,16 +57,12 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public string state { get; private set; }
-
-        public void Play(string stateName) { state = stateName; }
+        public void Play(string stateName) { }
     }
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
-        public void Play() { isPlaying = true; }
+        public void Play() { }
     }
 
     public class AudioSource : Behaviour
@@ -102,12 +98,11 @@ namespace UnityEngine
     /// <summary>A box along the world axes (rotation is not applied), scaled by the object's scale.</summary>
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
 
         internal bool Overlaps(BoxCollider other)
         {
-            Vector3 a = transform.TransformPoint(center), b = other.transform.TransformPoint(other.center);
+            Vector3 a = transform.position, b = other.transform.position;
             Vector3 ea = Vector3.Scale(transform.lossyScale, size), eb = Vector3.Scale(other.transform.lossyScale, other.size);
             return Math.Abs(a.x - b.x) * 2 < Math.Abs(ea.x) + Math.Abs(eb.x)
                 && Math.Abs(a.y - b.y) * 2 < Math.Abs(ea.y) + Math.Abs(eb.y)
