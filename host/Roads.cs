@@ -33,7 +33,8 @@ public static partial class Scenes
     /// hop to end before it), red balls down the middle, a dash (on a race road after the green balls,
     /// in the left lane only), a green platform, green balls with a red one in the left lane, a yellow
     /// platform, yellow balls with a green one in the right lane, and a level jump before the end (race
-    /// roads end in laps instead). A word road carries its word's letters down the middle instead of balls.
+    /// roads end in laps instead). A word road also carries its word's letters down the middle, each
+    /// halfway between two red balls or past them.
     /// </summary>
     static Map MakeMap(string name, float lane, bool levelJump, string word)
     {
@@ -47,8 +48,6 @@ public static partial class Scenes
         {
             float z = 40f + colour * 90f;
             Marker(road.transform, "jumpbox" + (colour + 1), Colours[colour], 0f, z, width);
-            if (word != null)
-                continue;
             Transform row = Marker(road.transform, "Row", Colours[colour], 0f, z + 15f, 1f).transform;
             for (int i = 0; i < 4; i++)
                 Marker(row, "ball" + (colour + 1), Colours[colour], 0f, i * 15f, 1f);
@@ -56,7 +55,7 @@ public static partial class Scenes
                 Marker(row, "ball" + colour, Colours[colour - 1], colour == 1 ? -lane : lane, 30f, 1f);
         }
         for (int i = 0; word != null && i < word.Length; i++)
-            Marker(road.transform, "WordObject", "Untagged", 0f, 40f + i * 40f, 1f).AddComponent<WordObject>().character = word.Substring(i, 1);
+            Marker(road.transform, "WordObject", "Untagged", 0f, 62.5f + i * 15f, 1f).AddComponent<WordObject>().character = word.Substring(i, 1);
 
         // A race road's dash covers the left lane only: the rivals keep to the guides down the middle,
         // so the ball gains on them by steering onto it.

@@ -154,9 +154,17 @@ public class ChallengeTests
         var play = new Play();
         Assert.Contains("panelWord/wordMission = RED", Open(play, 2, "WORD/stage1"));
         Start(play);
+        // On the left edge the red ball among the green ones fails the stage; leaving reopens its popup.
+        Assert.Contains("[analytics] WORD_001_FAIL", Ride(play, 5, z => Left));
+        Assert.Contains("panelRevive/btnRevive/label = Revive (video)", play.Screen());
+        string screen = play.Do("up", "press GameLogic GameLogic.OnGoMain", "wait 2", "screen");
+        Assert.Contains("challengeStartPopup/title = WORD 1", screen);
+
+        play.Do("press challengeStartPopup MsgBox.OnYes", "wait 0.5");
+        Start(play);
         // The first road's R is passed by on the right: its E and D are not taken.
-        Ride(play, 3, z => z < 60 ? Right : "0.5");
-        string screen = play.Screen();
+        Ride(play, 3, z => z < 70 ? Right : "0.5");
+        screen = play.Screen();
         Assert.Contains("ingame/wordText = RED", screen);
         Assert.Equal(2, screen.Split("WordObject/text = E").Length - 1);
         Assert.Equal(2, screen.Split("WordObject/text = D").Length - 1);
