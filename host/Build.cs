@@ -41,6 +41,23 @@ public static class Build
         return t;
     }
 
+    /// <summary>Wires a click on go (a button is added where it has none) to that public method of target.</summary>
+    public static GameObject Wire(GameObject go, Component target, string method)
+    {
+        Selectable button = go.GetComponent<Selectable>() ?? go.AddComponent<Button>();
+        button.clickTarget = target;
+        button.clickMethod = method;
+        return go;
+    }
+
+    /// <summary>A new labelled button under parent wired to that method of target: "btnExit" calls OnExit.</summary>
+    public static GameObject NewButton(Transform parent, Component target, string method, string label = null)
+    {
+        GameObject go = Ui("btn" + method.Substring(2), parent);
+        Label(go.transform, label ?? method.Substring(2));
+        return Wire(go, target, method);
+    }
+
     /// <summary>A prefab: an object outside the scene, copied by Instantiate.</summary>
     public static GameObject Prefab(string name, params Type[] types)
     {

@@ -57,27 +57,44 @@ public static class Commands
 
     static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-    /// <summary>What a button's click does: the public method of that component of the active object.</summary>
+    /// <summary>The two public calls that the game offers and that no button reaches: the back action and the rate popup.</summary>
+    static readonly string[] Unbuttoned = { "GameInfo.ClosePopup", "UIReady.ShowRatePopup" };
+
+    /// <summary>
+    /// What a button's click does: the public method of that component of the active object, called only
+    /// when a button on screen (active and interactable) is wired to it, or for one of the unbuttoned calls.
+    /// </summary>
     static void Press(string objectName, string call, string arg)
     {
         GameObject go = GameObject.Find(objectName);
         int dot = call.LastIndexOf('.');
-        Type type = go == null ? null : typeof(Player).Assembly.GetTypes().FirstOrDefault(t => t.Name == call.Substring(0, dot));
+        Type type = go == null || dot < 0 ? null : typeof(Player).Assembly.GetTypes().FirstOrDefault(t => t.Name == call.Substring(0, dot));
         Component component = type == null ? null : go.GetComponent(type);
-        if (component == null)
+        string name = call.Substring(dot + 1);
+        bool wired = component != null && (Unbuttoned.Contains(call)
+            || UnityEngine.Object.FindObjectsOfType<Selectable>().Any(b => b.interactable && b.clickTarget == component && b.clickMethod == name));
+        MethodInfo method = wired ? type.GetMethods().FirstOrDefault(m => m.Name == name && m.GetParameters().Length >= (arg == null ? 0 : 1)
+            && m.GetParameters().Count(p => !p.IsOptional) <= (arg == null ? 0 : 1)) : null;
+        object[] args = method == null ? null : Arguments(method, arg);
+        if (args == null)
         {
-            Console.WriteLine("no such active object or component: " + objectName + " " + call);
+            Console.WriteLine("not a button on screen: " + call);
             return;
         }
-        if (component is IPurchaseDelegate && typeof(IPurchaseDelegate).GetMethod(call.Substring(dot + 1)) != null)
-        {
-            Console.WriteLine("not a button: " + call + " is the store's own callback");
-            return;
-        }
-        MethodInfo method = type.GetMethods().First(m => m.Name == call.Substring(dot + 1) && m.GetParameters().Length == (arg == null ? 0 : 1)
-            || m.Name == call.Substring(dot + 1) && m.GetParameters().All(p => p.IsOptional));
-        object[] args = method.GetParameters().Select(p => arg == null ? p.DefaultValue : Convert.ChangeType(arg, p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
         method.Invoke(component, args);
+    }
+
+    /// <summary>ARG read as the method's parameter (int, float, bool or text), or its default; null when it can't be read.</summary>
+    static object[] Arguments(MethodInfo method, string arg)
+    {
+        try
+        {
+            return method.GetParameters().Select(p => arg == null ? p.DefaultValue : Convert.ChangeType(arg, p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+        }
+        catch (FormatException)
+        {
+            return null;
+        }
     }
 
     /// <summary>The active scene, the open screens and popups, every active text, the disabled buttons, the camera's colour and the player.</summary>

@@ -153,9 +153,9 @@ public static partial class Scenes
         camera.transform.localPosition = new Vector3(0f, 3.21f, -11f);
         race.aiPrefab = MakePlayer<AI>(Prefab("AI"), gainStar);
 
-        BuildUI(gainStar);
+        GameObject controller = Node("GameController", null, typeof(GameController), typeof(GameStateReady), typeof(GameStateInGame), typeof(GameStateEnd));
+        BuildUI(gainStar, controller);
         Node("EventSystem", null, typeof(EventSystem));
-        Node("GameController", null, typeof(GameController), typeof(GameStateReady), typeof(GameStateInGame), typeof(GameStateEnd));
         Node("IAPPurchase", null, typeof(IAPPurchase));
     }
 

@@ -7,14 +7,16 @@ using static Build;
 /// <summary>
 /// The UI: every screen and popup that UI names, as children of one canvas, each with blank
 /// placeholders for its fields; only what carries meaning is set by hand (prefabs, arrays, labels,
-/// modes and stage numbers).
+/// modes and stage numbers, and the method each button's click calls).
 /// </summary>
 public static partial class Scenes
 {
-    static void BuildUI(FxGainStar gainStar)
+    static void BuildUI(FxGainStar gainStar, GameObject controller)
     {
         UI ui = Node("UI", null, typeof(Canvas), typeof(UI)).GetComponent<UI>();
         Transform root = ui.transform;
+        GameStateEnd end = controller.GetComponent<GameStateEnd>();
+        GameStateInGame inGame = controller.GetComponent<GameStateInGame>();
 
         ui.ready = View<UIReady>("ready", root);
         ui.ready.settingAndroid = new[] { ui.ready.btnSetting.gameObject, ui.ready.vibrate.gameObject, ui.ready.sound.gameObject };
@@ -34,6 +36,15 @@ public static partial class Scenes
         Label(ui.ready.btnBuyHeart.transform, "Buy lives");
         Label(ui.ready.btnNoAdsInShop.transform, "No Ads");
         ui.ready.panel.SetActive(false);
+        // Tap to start, then the ready screen's buttons and toggles.
+        Wire(ui.ready.panel, controller.GetComponent<GameStateReady>(), "End");
+        foreach (var (button, method) in new[] { (ui.ready.btnSkin.gameObject, "OnBalls"), (ui.ready.btnSetting.gameObject, "OnSetting"),
+            (ui.ready.vibrate.gameObject, "OnVibrate"), (ui.ready.sound.gameObject, "OnSound"), (ui.ready.imgPrivacyPolicy.gameObject, "OnPrivacyPolicy"),
+            (ui.ready.btnNoAds.gameObject, "OnNoAds"), (ui.ready.btnNoAds_Android.gameObject, "OnNoAds"), (ui.ready.btnNoAdsInShop.gameObject, "OnNoAds"),
+            (ui.ready.btnRestore.gameObject, "OnRestore"), (ui.ready.btnShop, "OnShop"), (ui.ready.btnBuyHeart, "OnBuyHeart"), (ui.ready.btnRace, "OnRace") })
+            Wire(button, ui.ready, method);
+        NewButton(ui.ready.transform, ui.ready, "OnChallenges");
+        NewButton(ui.ready.transform, ui.ready, "OnRanking");
 
         ui.ingame = View<UIInGame>("ingame", root);
         ui.ingame.fxGreat = Effect("fxGreat", "");
@@ -53,7 +64,9 @@ public static partial class Scenes
 
         ui.end = View<UIEnd>("end", root);
         ui.end.starPrefab = Prefab("star", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
-        ui.end.reviveTimer = RevivePanel(ui.end.panelRevive, ui.end.btnRevive, ui.end.textCurrentReviveLife, ui.end.buyReviveLife, ui.end.reviveByLife);
+        ui.end.reviveTimer = RevivePanel(ui.end.panelRevive, ui.end.btnRevive, ui.end.textCurrentReviveLife, ui.end.buyReviveLife, ui.end.reviveByLife, end);
+        NewButton(ui.end.transform, end, "OnTryAgain", "Try again");
+        NewButton(ui.end.transform, end, "OnGoMain", "Main");
         Label(ui.end.newBest.transform, "NEW BEST");
         Label(ui.end.newBestTrack.transform, "NEW BEST ROAD");
 
@@ -61,6 +74,8 @@ public static partial class Scenes
         Label(ui.tutorial.transform, "Drag to steer");
         ui.pause = View<UIPause>("pause", root);
         Label(ui.pause.transform, "PAUSED");
+        NewButton(ui.pause.transform, inGame, "OnTryAgain", "Resume");
+        NewButton(ui.pause.transform, inGame, "OnGoMain", "Main");
 
         ui.skin = View<UISkin>("skin", root);
         ui.skin.nodePrefab = ListNode<UISkinButton>("skinButton");
@@ -68,10 +83,18 @@ public static partial class Scenes
         ui.road.nodePrefab = ListNode<UIRoadButton>("roadButton");
         ui.tail = View<UITail>("tail", root);
         ui.tail.nodePrefab = ListNode<UITailButton>("tailButton");
+        foreach (var (screen, other1, other2) in new (Component, string, string)[] { (ui.skin, "OnRoad", "OnTail"), (ui.road, "OnSkin", "OnTail"), (ui.tail, "OnSkin", "OnRoad") })
+        {
+            foreach (string method in new[] { "OnExit", other1, other2 })
+                NewButton(screen.transform, screen, method);
+        }
 
         ui.challenge = View<UIChallenge>("challenge", root);
         ui.challenge.challengeList = new[] { GameMode.CLASSIC, GameMode.SPEED, GameMode.WORD, GameMode.TWOTRACK }
             .Select(mode => ChallengePage(ui.challenge.panelLists, mode)).ToArray();
+        Wire(ui.challenge.btnLeft.gameObject, ui.challenge, "OnLeft");
+        Wire(ui.challenge.btnRight.gameObject, ui.challenge, "OnRight");
+        NewButton(ui.challenge.transform, ui.challenge, "OnExit");
         ui.challengeReady = View<UIChallengeReady>("challengeReady", root);
         // Each mission kind's texts sit on its own sub-panel.
         ui.challengeReady.msg.transform.SetParent(ui.challengeReady.panelChallenge.transform, false);
@@ -81,6 +104,8 @@ public static partial class Scenes
             t.transform.SetParent(ui.challengeReady.panelWord.transform, false);
         foreach (GameObject panel in new[] { ui.challengeReady.panelChallenge, ui.challengeReady.panelRace, ui.challengeReady.panelWord })
             panel.SetActive(false);
+        // The mission's ready screen starts it on a tap.
+        Wire(ui.challengeReady.gameObject, GameLogic.Instance, "OnStart");
         ui.challengeComplete = View<UIChallengeComplete>("challengeComplete", root);
         ui.challengeComplete.text.text = "COMPLETE!";
         Label(ui.challengeComplete.panelRaceComplete.transform, "TRACK CLEARED");
@@ -89,9 +114,13 @@ public static partial class Scenes
         ui.challengeComplete.raceSkipTrack.SetActive(false);
         ui.challengeComplete.panelRaceComplete.SetActive(false);
         ui.challengeComplete.panelRaceFailOnComplete.SetActive(false);
+        Wire(ui.challengeComplete.raceSkipTrack, RaceManager.Instance, "OnSkipTrack");
+        NewButton(ui.challengeComplete.transform, GameLogic.Instance, "OnTapToContinue", "Tap to continue");
+        NewButton(ui.challengeComplete.transform, GameLogic.Instance, "OnGoMain", "Main");
         ui.challengeFail = View<UIChallengeFail>("challengeFail", root);
         ui.challengeFail.reviveTimer = RevivePanel(ui.challengeFail.panelRevive, ui.challengeFail.btnRevive, ui.challengeFail.textCurrentReviveLife,
-            ui.challengeFail.buyReviveLife, ui.challengeFail.reviveByLife);
+            ui.challengeFail.buyReviveLife, ui.challengeFail.reviveByLife, end);
+        NewButton(ui.challengeFail.transform, GameLogic.Instance, "OnGoMain", "Main");
         ui.challengeFail.textFail.text = "FAILED";
         foreach (Text t in new[] { ui.challengeFail.textPlusSec, ui.challengeFail.textRaceRank, ui.challengeFail.textRaceRankTh, ui.challengeFail.textRaceSubject })
             t.gameObject.SetActive(false);
@@ -120,23 +149,29 @@ public static partial class Scenes
         ui.dailyHiddenSkinPopup.day = Enumerable.Range(1, 6).Select(day => Label(ui.dailyHiddenSkinPopup.transform, "Day " + day, "day" + day)).ToArray();
         ui.tryChallengePopup = Popup<UIPopupTryChallenges>(root, "tryChallengePopup", null);
         ui.shopPopup = Popup<UIShopPopup>(root, "shopPopup", "Shop");
-        ui.shopPopup.prices = new[] { "noAds", "reviveLife", "gem1", "gem2", "gem3" }.Select(p => Label(ui.shopPopup.transform, "", p)).ToArray();
-        // The shop's own no-ads button sits in the shop.
-        ui.ready.btnNoAdsInShop.transform.SetParent(ui.shopPopup.transform, false);
+        // The shop's buttons, each showing its price: its own no-ads button, revive lives and the three gem packs.
+        Transform shop = ui.shopPopup.transform;
+        ui.ready.btnNoAdsInShop.transform.SetParent(shop, false);
+        ui.shopPopup.prices = new[] { ui.ready.btnNoAdsInShop.gameObject, NewButton(shop, ui.ready, "OnBuyHeart", "10 lives"),
+            NewButton(shop, ui.ready, "OnBuyGem1", "100 stars"), NewButton(shop, ui.ready, "OnBuyGem2", "330 stars"), NewButton(shop, ui.ready, "OnBuyGem3", "600 stars") }
+            .Select(button => Label(button.transform, "", "price")).ToArray();
     }
 
     /// <summary>
     /// The revive choices of the end and fail screens, on the revive panel that the screen hides when no
-    /// revive is offered; returns the countdown on the video button.
+    /// revive is offered: the video, and a stored life, beside it the count of lives held or, with none,
+    /// "Buy lives"; returns the countdown on the video button.
     /// </summary>
-    static ActionRadial RevivePanel(GameObject panel, Button video, Text lives, GameObject buyLives, GameObject byLife)
+    static ActionRadial RevivePanel(GameObject panel, Button video, Text lives, GameObject buyLives, GameObject byLife, GameStateEnd end)
     {
         Label(video.transform, "Revive (video)");
         Label(buyLives.transform, "Buy lives");
-        Label(byLife.transform, "Revive with a life");
         lives.transform.SetParent(byLife.transform, false);
         foreach (Transform t in new[] { video.transform, buyLives.transform, byLife.transform })
             t.SetParent(panel.transform, false);
+        Wire(video.gameObject, end, "OnRevive");
+        Wire(buyLives, end, "OnBuyReviveLife");
+        NewButton(panel.transform, end, "OnReviveByLife", "Revive with a life");
         return View<ActionRadial>("reviveTimer", video.transform, true);
     }
 
@@ -153,6 +188,8 @@ public static partial class Scenes
         T box = View<T>(name, root);
         if (title != null)
             box.text.text = title;
+        NewButton(box.transform, box, "OnYes");
+        NewButton(box.transform, box, "OnNo");
         return box;
     }
 
@@ -160,7 +197,7 @@ public static partial class Scenes
     {
         GameObject node = Prefab(name, typeof(RectTransform), typeof(T));
         Fill(node.GetComponent<T>());
-        return node;
+        return Wire(node, node.GetComponent<T>(), "OnSelect");
     }
 
     /// <summary>The HUD minimap: a ball that follows the current road's minimap line.</summary>
@@ -188,6 +225,7 @@ public static partial class Scenes
             button.stageNumber = i;
             button.clearedColor = new Color(1f, 0.8f, 0f);
             Fill(button);
+            Wire(button.gameObject, button, "OnSelect");
         }
         return page;
     }

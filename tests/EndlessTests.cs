@@ -88,6 +88,19 @@ public class EndlessTests
     }
 
     [Fact]
+    public void VideoReviveEndsWithItsCountdown_PressReachesOnlyButtonsOnScreen()
+    {
+        var play = new Play();
+        play.StartRun();
+        string s = SteerLeft(play, "0") + play.Do("wait 12", "screen");
+        Assert.Contains("disabled: UI/end/panelRevive/btnRevive\n", s);
+        foreach (string call in new[] { "GameController GameStateEnd.OnRevive", "GameController GameStateEnd.OnTryAgain now", "ready UIReady.OnRace", "GameController Nothing.Here" })
+            Assert.Contains("not a button on screen", play.Do("press " + call));
+        Assert.Contains("open: end\n", play.Screen());
+        Assert.False(Player.Instance.IsLive);
+    }
+
+    [Fact]
     public void J4_ReviveByVideoAfterNoLifeAndUnpaidStore()
     {
         var play = new Play();
@@ -163,14 +176,13 @@ public class EndlessTests
     public void PlayDaysCountEachDayOnceAfterAGame()
     {
         var play = new Play();
-        string[] game = { "press GameController GameStateReady.End", "press GameController GameStateInGame.OnGoMain", "wait 0.5" };
         play.Do("wait 1");
         Assert.Equal(0, PlayerPrefs.GetInt(GameInfo.STAT_PLAYDAYS));
-        play.Do(game);
-        play.Do(game);
+        play.Game();
+        play.Game();
         Assert.Equal(1, PlayerPrefs.GetInt(GameInfo.STAT_PLAYDAYS));
         PlayerPrefs.SetString(GameInfo.STAT_PLAYDAYSTIMESTAMP, "01/01/2000");
-        play.Do(game);
+        play.Game();
         Assert.Equal(2, PlayerPrefs.GetInt(GameInfo.STAT_PLAYDAYS));
         Assert.Equal(DateTime.Now.ToString("MM/dd/yyyy"), PlayerPrefs.GetString(GameInfo.STAT_PLAYDAYSTIMESTAMP));
     }
@@ -276,8 +288,7 @@ public class EndlessTests
         UnityEngine.Object.FindObjectOfType<IAPPurchase>().OnPurchaseComplete(IAPPurchase.productId2);
         string s = play.Screen();
         Assert.Contains("noticePopup/text = Success to purchase!", s);
-        Assert.Contains("reviveByLife/label = Revive with a life", s);
-        Assert.Contains("textCurrentReviveLife = 10", s);
+        Assert.Contains("reviveByLife/textCurrentReviveLife = 10", s);
         Assert.DoesNotContain("Buy lives", s);
         s = play.Do("press noticePopup MsgBox.OnYes", "press GameController GameStateEnd.OnReviveByLife", "wait 0.2", "screen");
         Assert.Contains("open: ingame\n", s);
@@ -285,6 +296,8 @@ public class EndlessTests
         s = SteerLeft(play, "3.5") + play.Do("wait 7", "screen");
         Assert.Contains("open: end", s);
         Assert.DoesNotContain("panelRevive", s);
+        Assert.Contains("not a button on screen", play.Do("press GameController GameStateEnd.OnReviveByLife"));
+        Assert.Equal(9, GameInfo.Instance.ReviveLife);
 
         play = new Play(rewardedAvailable: "0");
         play.StartRun();

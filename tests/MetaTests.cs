@@ -14,13 +14,6 @@ public class MetaTests
         return play.Screen().Split('\n').First(l => l.StartsWith("open:"));
     }
 
-    /// <summary>One endless game: into play, then the pause screen's Main back to the ready screen.</summary>
-    static string Game(Play play)
-    {
-        play.StartRun();
-        return play.Do("pause", "press GameController GameStateInGame.OnGoMain", "wait 1");
-    }
-
     [Fact]
     public void J12_SkinsScreenShowsGoalsAndAppliesTheChosenSkin()
     {
@@ -110,7 +103,7 @@ public class MetaTests
     public void J15_NewSkinAndDailyCalendarPopUpOnTheReadyScreen()
     {
         var play = new Play();
-        Game(play);
+        play.Game();
         string screen = play.Screen();
         Assert.Contains("skinAlarmPopup", screen);
         Assert.Contains("dailyHiddenSkinPopup", screen);
@@ -164,6 +157,10 @@ public class MetaTests
         Assert.Contains("vibrate/label", screen);
         Assert.DoesNotContain("sound/label", screen);
         Assert.DoesNotContain("imgPrivacyPolicy/label", screen);
+        // A hidden entry is no button, nor is a toggle pressed with an unreadable value.
+        foreach (string call in new[] { "UIReady.OnSound true", "UIReady.OnPrivacyPolicy", "UIReady.OnShop", "UIReady.OnVibrate maybe" })
+            Assert.StartsWith("not a button on screen: " + call.Split(' ')[0], play.Do("press ready " + call));
+        Assert.True(Info.UseSound && Info.UseVibrate);
     }
 
     [Fact]
@@ -185,6 +182,9 @@ public class MetaTests
             play.Do("press noticePopup MsgBox.OnNo");
         }
         Assert.Contains("[store] restore: nothing to restore", play.Do("press ready UIReady.OnRestore"));
+        // Only a completed purchase grants: the reward handlers are no buttons.
+        foreach (string call in new[] { "ready UIReady.OnSuccessBuyGem " + IAPPurchase.gem3, "GameController GameStateEnd.OnBuyReviveLifeSuccess", "GameInfo GameInfo.set_Star 9999" })
+            Assert.Contains("not a button on screen", play.Do("press " + call));
         screen = play.Do("press ready UIReady.OnBuyHeart", "press buyHeartPopup MsgBox.OnYes", "screen");
         Assert.Contains("[store] purchase " + IAPPurchase.productId2 + ": unpaid", screen);
         Assert.Contains("noticePopup/text = PurchasingUnavailable", screen);
@@ -252,7 +252,7 @@ public class MetaTests
         var play = new Play(prefs: Play.SavedPrefs("PLAYDAYS 2\nPLAYDAYS_TIMESTAMP 01/01/2000\nGAINED_DAILYSKIN 2\nUNLOCKEDSKIN_25 1\nUNLOCKEDSKIN_26 1\n"));
         play.Do("wait 1");
         Assert.DoesNotContain("dailyHiddenSkinPopup", Open(play));
-        Game(play);
+        play.Game();
         Assert.Contains("dailyHiddenSkinPopup", Open(play));
         Image[] slots = Ui.dailyHiddenSkinPopup.skin.Select(s => s.transform.Find("Image").GetComponent<Image>()).ToArray();
         Assert.Equal(MonoSingleton<SkinManager>.Instance.GetSkinInfo(27).icon, slots[2].sprite);
@@ -260,11 +260,11 @@ public class MetaTests
         Assert.Equal(3, PlayerPrefs.GetInt("GAINED_DAILYSKIN"));
         Assert.Equal(1, PlayerPrefs.GetInt("UNLOCKEDSKIN_27"));
 
-        Game(play);
+        play.Game();
         Assert.DoesNotContain("dailyHiddenSkinPopup", Open(play));
 
         play = new Play(prefs: Play.SavedPrefs("PLAYDAYS 6\nPLAYDAYS_TIMESTAMP 01/01/2000\nGAINED_DAILYSKIN 6\n"));
-        Game(play);
+        play.Game();
         Assert.Equal(7, Info.GetAchieveGameStat(GameInfo.STAT_PLAYDAYS));
         Assert.DoesNotContain("dailyHiddenSkinPopup", Open(play));
     }
@@ -276,9 +276,9 @@ public class MetaTests
         Assert.DoesNotContain("ratePopup", play.Do("wait 1", "press ready UIReady.ShowRatePopup", "screen"));
 
         play = new Play(prefs: Play.SavedPrefs("PLAYGAMES 14\n"));
-        Game(play);
+        play.Game();
         Assert.DoesNotContain("ratePopup", play.Do("press ready UIReady.ShowRatePopup", "screen"));
-        Game(play);
+        play.Game();
         Assert.Contains("ratePopup/text = Enjoying", play.Do("press ready UIReady.ShowRatePopup", "screen"));
         Assert.DoesNotContain("ratePopup", play.Do("press ratePopup MsgBox.OnNo", "press ready UIReady.ShowRatePopup", "screen"));
     }
@@ -287,18 +287,18 @@ public class MetaTests
     public void TryChallengesPopup_InItsCohortAfterThreeEndlessTries()
     {
         var play = new Play(cohort: "FORCE_SEE_CHALLENGE");
-        Game(play);
-        Game(play);
+        play.Game();
+        play.Game();
         Assert.DoesNotContain("tryChallengePopup", Open(play));
-        Game(play);
+        play.Game();
         Assert.Contains("tryChallengePopup/text = Try Classic mode!", play.Screen());
         play.Do("press tryChallengePopup MsgBox.OnNo");
-        Game(play);
+        play.Game();
         Assert.DoesNotContain("tryChallengePopup", Open(play));
 
         play = new Play();
         for (int i = 0; i < 3; i++)
-            Game(play);
+            play.Game();
         Assert.DoesNotContain("tryChallengePopup", Open(play));
     }
 

@@ -72,4 +72,11 @@ public sealed class Play
     {
         Do("wait 1", "press GameController GameStateReady.End", "wait 0.2", "down 0.5", "wait 0.1", "up");
     }
+
+    /// <summary>One endless game: into play, then the pause screen's Main back to the ready screen.</summary>
+    public void Game()
+    {
+        StartRun();
+        Do("pause", "press GameController GameStateInGame.OnGoMain", "wait 1");
+    }
 }

@@ -24,6 +24,10 @@ namespace UnityEngine.UI
     public class Selectable : Behaviour
     {
         public bool interactable { get; set; } = true;
+
+        /// <summary>The persistent call of its click (a toggle's change), as the scene wires it: a component and its method.</summary>
+        public Component clickTarget;
+        public string clickMethod;
     }
 
     public class Button : Selectable
