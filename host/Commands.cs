@@ -24,16 +24,23 @@ public static class Commands
         string[] words = line.Trim().Split(new[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0)
             return true;
+        float number = 0f;
+        if (words.Length < (words[0] == "press" ? 3 : 1) || (words[0] == "wait" || words[0] == "down" || words[0] == "move")
+            && (words.Length < 2 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out number)))
+        {
+            Console.WriteLine("can't read: " + line);
+            return true;
+        }
         switch (words[0])
         {
             case "quit":
                 return false;
             case "wait":
-                EngineHost.Run(Number(words[1]));
+                EngineHost.Run(number);
                 break;
             case "down":
             case "move":
-                EngineHost.Pointer(true, Number(words[1]));
+                EngineHost.Pointer(true, number);
                 break;
             case "up":
                 EngineHost.Pointer(false, Input.mousePosition.x / Screen.width);
@@ -54,8 +61,6 @@ public static class Commands
         }
         return true;
     }
-
-    static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
     /// <summary>The two public calls that the game offers and that no button reaches: the back action and the rate popup.</summary>
     static readonly string[] Unbuttoned = { "GameInfo.ClosePopup", "UIReady.ShowRatePopup" };

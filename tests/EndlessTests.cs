@@ -96,6 +96,8 @@ public class EndlessTests
         Assert.Contains("disabled: UI/end/panelRevive/btnRevive\n", s);
         foreach (string call in new[] { "GameController GameStateEnd.OnRevive", "GameController GameStateEnd.OnTryAgain now", "ready UIReady.OnRace", "GameController Nothing.Here" })
             Assert.Contains("not a button on screen", play.Do("press " + call));
+        foreach (string line in new[] { "press ready", "wait x", "down" })
+            Assert.StartsWith("can't read: " + line, play.Do(line));
         Assert.Contains("open: end\n", play.Screen());
         Assert.False(Player.Instance.IsLive);
     }
