@@ -25,7 +25,7 @@ public static class Commands
         if (words.Length == 0)
             return true;
         float number = 0f;
-        if (words.Length < (words[0] == "press" ? 3 : 1) || (words[0] == "wait" || words[0] == "down" || words[0] == "move")
+        if (words[0] == "press" && words.Length < 3 || (words[0] == "wait" || words[0] == "down" || words[0] == "move")
             && (words.Length < 2 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out number)))
         {
             Console.WriteLine("can't read: " + line);
