@@ -96,7 +96,6 @@ public class BallLR : MonoBehaviour
         widthPosition = src.widthPosition;
         moveDuration = src.moveDuration;
 
-        src.ball = gameObject;
         Start();
     }
 }

@@ -17,10 +17,10 @@ public class LevelJump : MonoBehaviour
 
         dcUtil.Log("spline.onEndReached");
         MonoSingleton<StageManager>.Instance.Generate(1, 0.5f);
-        Player.Instance.spline.autoFollow = false;
-        Player.Instance.spline.computer = MonoSingleton<StageManager>.Instance.GetNextMap();
-        Player.Instance.StageJump();
-        Player.Instance.LevelUp();
+        player.spline.autoFollow = false;
+        player.spline.computer = MonoSingleton<StageManager>.Instance.GetNextMap();
+        player.StageJump();
+        player.LevelUp();
 
         var isPlayer = player == Player.Instance;
         if (isPlayer)

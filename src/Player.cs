@@ -226,8 +226,11 @@ public class Player : MonoBehaviour
         }
         else if( skinType == SkinType.Model )
         {
-            // The earlier red, green and yellow models are not destroyed here, so calling this
-            // again adds more children under sphere.
+            // The earlier skin's shown ball goes, as in the Material case.
+            if( ballskin != null )
+            {
+                Destroy(ballskin.gameObject);
+            }
             sphere_red = Instantiate(MonoSingleton<SkinManager>.Instance.curSkinInfo.playerBall, sphere.transform);
             sphere_green = Instantiate(MonoSingleton<SkinManager>.Instance.curSkinInfo.playerBall_Green, sphere.transform);
             sphere_yellow = Instantiate(MonoSingleton<SkinManager>.Instance.curSkinInfo.playerBall_Yellow, sphere.transform);
@@ -296,6 +299,10 @@ public class Player : MonoBehaviour
         }
         else if( skinType == SkinType.Model )
         {
+            if( ballskin != null )
+            {
+                Destroy(ballskin.gameObject);
+            }
             sphere_red = Instantiate(info.playerBall, sphere.transform);
             sphere_green = Instantiate(info.playerBall_Green, sphere.transform);
             sphere_yellow = Instantiate(info.playerBall_Yellow, sphere.transform);
@@ -313,10 +320,10 @@ public class Player : MonoBehaviour
         // 엔들레스에서 speedup
         if( GameLogic.gameMode == GameMode.ENDLESS )
         {
-            // Level starts at 1, so the speed chosen is the one for the level being left. Past the
-            // end of ballSpeed the speed and roll rate stop changing while level keeps counting
-            // up.
-            int index = level - 1;
+            // The speed is the one for the level being entered, as SetCurrentSpeed gives it. Past
+            // the end of ballSpeed the speed and roll rate stop changing while level keeps
+            // counting up.
+            int index = level;
             if( index < ballSpeed.Length )
             {
                 spline.followSpeed = ballSpeed[index];

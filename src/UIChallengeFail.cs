@@ -65,8 +65,8 @@ public class UIChallengeFail: MonoBehaviour
     {
         gameObject.SetActive(true);
 
-        // Race results never offer a revive here, but isAvailableRewardAds keeps its value from an
-        // earlier Show, so the timer below can still start.
+        // Race results never offer a revive here, so the timer below does not start.
+        isAvailableRewardAds = false;
         panelRevive.gameObject.SetActive(false);
 
         textRaceRank.gameObject.SetActive(true);

@@ -344,6 +344,10 @@ public class UIReady : MonoBehaviour
 
     void InitSetting()
     {
+        // An open menu folds back first, which turns the button back and hides the privacy entry.
+        if(isSettingOn)
+            OnSetting();
+
         // Collapsed state keeps only entry 0, the settings button itself, visible.
         isSettingOn = false;
 

@@ -27,7 +27,7 @@ public class EndlessTests
         Assert.Contains("FxGainStar(Clone)/textPoint = +4", s);
         Assert.Matches(@"fxGood\(Clone\)/text = [A-Z]+", s);
         play.Do("wait 0.2");
-        Assert.Equal(80f, p.spline.followSpeed);
+        Assert.Equal(90f, p.spline.followSpeed);
 
         s = play.Do("wait 0.2", "screen");
         Assert.Contains("camera: #0D800D", s);
@@ -36,13 +36,13 @@ public class EndlessTests
         Assert.Contains("fxAwesome(Clone)/text = AWESOME", s);
         Assert.Contains("fxMiss(Clone)/text = MISS", s);
         play.Do("wait 0.2");
-        Assert.Equal(70f, p.spline.followSpeed);
+        Assert.Equal(80f, p.spline.followSpeed);
 
         // Landed on the next road, where the drag runs the ball into the red ball of the green stretch.
         s = play.Do("wait 2.7", "screen");
         Assert.Contains("fxGreat(Clone)/text = ROAD 2", s);
         Assert.Contains("minimap/textRoad = ROAD 2", s);
-        Assert.Equal(80f, p.spline.followSpeed);
+        Assert.Equal(90f, p.spline.followSpeed);
         Assert.InRange(MonoSingleton<UI>.Instance.ingame.minimap.follower.result.percent, p.spline.clampedPercent - 0.02, p.spline.clampedPercent);
 
         SteerLeft(play, "0");
@@ -58,7 +58,7 @@ public class EndlessTests
     {
         var play = new Play();
         play.StartRun();
-        string s = SteerLeft(play, "5.2") + play.Do("wait 6", "screen");
+        string s = SteerLeft(play, "4.9") + play.Do("wait 6", "screen");
         int score = (int)GameInfo.Instance.Score;
         Assert.InRange(score, 20, 40);
         Assert.Contains("[analytics] ROAD_0002", s);
@@ -260,7 +260,7 @@ public class EndlessTests
         for (int road = 1; road <= 4; road++)
         {
             var speeds = seen.Where(t => t.Item2 == road).Select(t => t.Item3).ToList();
-            float speed = 60f + road * 10f;
+            float speed = 70f + road * 10f;
             Assert.Equal(speed, speeds.Min());
             Assert.Equal(speed + 10f, speeds.Max());
             Assert.InRange(speeds.Count(v => v == speed + 10f), 9, 11);

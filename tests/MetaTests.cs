@@ -137,7 +137,7 @@ public class MetaTests
         Assert.DoesNotContain("vibrate/label", screen);
         Assert.DoesNotContain("imgPrivacyPolicy/label", screen);
         play.StartRun();
-        string run = play.Do("wait 3");
+        string run = play.Do("wait 2.5");
         Assert.Contains("player: colour Green", play.Screen());
         Assert.DoesNotContain("[vibrate]", run);
         Assert.DoesNotContain("[sound]", run);
