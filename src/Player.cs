@@ -213,24 +213,20 @@ public class Player : MonoBehaviour
 
         skinType = MonoSingleton<SkinManager>.Instance.curSkinInfo.skinType;
 
+        // The earlier skin's shown ball goes, whichever the type.
+        if( ballskin != null )
+        {
+            Destroy(ballskin.gameObject);
+        }
         // A Material skin uses one instantiated ball and recolours it in place; a Model skin keeps
         // three child models and shows one. ChangeColor depends on skinType matching which of
         // these was set up.
         if( skinType == SkinType.Material )
         {
-            if( ballskin != null )
-            {
-                Destroy(ballskin.gameObject);
-            }
             ballskin = Instantiate(MonoSingleton<SkinManager>.Instance.curSkinInfo.playerBall, sphere.transform);
         }
         else if( skinType == SkinType.Model )
         {
-            // The earlier skin's shown ball goes, as in the Material case.
-            if( ballskin != null )
-            {
-                Destroy(ballskin.gameObject);
-            }
             sphere_red = Instantiate(MonoSingleton<SkinManager>.Instance.curSkinInfo.playerBall, sphere.transform);
             sphere_green = Instantiate(MonoSingleton<SkinManager>.Instance.curSkinInfo.playerBall_Green, sphere.transform);
             sphere_yellow = Instantiate(MonoSingleton<SkinManager>.Instance.curSkinInfo.playerBall_Yellow, sphere.transform);
@@ -289,20 +285,16 @@ public class Player : MonoBehaviour
 
         skinType = info.skinType;
 
+        if( ballskin != null )
+        {
+            Destroy(ballskin.gameObject);
+        }
         if( skinType == SkinType.Material )
         {
-            if( ballskin != null )
-            {
-                Destroy(ballskin.gameObject);
-            }
             ballskin = Instantiate(info.playerBall, sphere.transform);
         }
         else if( skinType == SkinType.Model )
         {
-            if( ballskin != null )
-            {
-                Destroy(ballskin.gameObject);
-            }
             sphere_red = Instantiate(info.playerBall, sphere.transform);
             sphere_green = Instantiate(info.playerBall_Green, sphere.transform);
             sphere_yellow = Instantiate(info.playerBall_Yellow, sphere.transform);
